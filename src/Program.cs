@@ -147,10 +147,9 @@ namespace GetIndicatorWeight
             try
             {
                 var data = comPort.ReadLine();
-                var str = comPort.ReadLine();
                 // A line shorter than two characters makes Substring throw; the catch below
                 // swallows it and the handler waits for the next event.
-                str = data.Substring(0, 2);
+                var str = data.Substring(0, 2);
                 if (Operators.CompareString(str, "ST", false) == 0)
                 {
                     Console.WriteLine(data + Convert.ToString("\n"));

@@ -39,6 +39,11 @@ namespace GetIndicatorWeight.Tests
             var output = process.StandardOutput.ReadToEnd();
             Assert.Equal(0, process.ExitCode);
             Assert.Equal("ST,GS,+0012.34kg", output.Trim());
+
+            // An indicator that keeps sending an unstable and a stable line in turn: each line is checked.
+            using var alternating = Start("9600", "None", "One", "8", "US,GS,+0012.30kg\r\nST,GS,+0012.34kg");
+            Assert.True(alternating.WaitForExit(60000));
+            Assert.Equal("ST,GS,+0012.34kg", alternating.StandardOutput.ReadToEnd().Trim());
         }
 
         [Fact]
