@@ -110,8 +110,7 @@ namespace GetIndicatorWeight
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                Console.WriteLine(ex2.Message);
+                Console.WriteLine(ex.Message);
                 result = false;
 
                 ProjectData.ClearProjectError();
@@ -136,8 +135,7 @@ namespace GetIndicatorWeight
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                Console.WriteLine(ex2.Message);
+                Console.WriteLine(ex.Message);
                 ProjectData.ClearProjectError();
             }
         }
@@ -161,7 +159,6 @@ namespace GetIndicatorWeight
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
                 ProjectData.ClearProjectError();
             }
         }
