@@ -150,7 +150,7 @@ namespace GetIndicatorWeight
                 var str = data.Substring(0, 2);
                 if (Operators.CompareString(str, "ST", false) == 0)
                 {
-                    Console.WriteLine(data + Convert.ToString("\n"));
+                    Console.WriteLine(data + "\n");
                     // Ends the whole process from the event thread once a stable line is printed,
                     // so in that case Main never reaches ClosePort.
                     Environment.Exit(0);
